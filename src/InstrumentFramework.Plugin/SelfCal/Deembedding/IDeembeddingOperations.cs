@@ -7,7 +7,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
     /// <summary>
     /// Driver operations interface
     /// </summary>
-    public interface IDriverOperations
+    public interface IDeembeddingOperations
     {
         /// <summary>
         /// Loads deembedding table from file
@@ -21,8 +21,9 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         /// </summary>
         /// <param name="source">Instrument source</param>
         /// <param name="port">Port name</param>
+        /// <param name="queryDesired">Whether the desired value is queried rather than the value in effect</param>
         /// <returns>Selected table</returns>
-        string GetDeembeddingSelectedTable(string source, string port);
+        string GetDeembeddingSelectedTable(string source, string port, bool queryDesired);
 
         /// <summary>
         /// Sets deembedding selected table
@@ -37,16 +38,18 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         /// </summary>
         /// <param name="source">Instrument source</param>
         /// <param name="port">Port name</param>
+        /// <param name="queryDesired">Whether the desired value is queried rather than the value in effect</param>
         /// <returns>List of table names</returns>
-        IEnumerable<string> GetDeembeddingTableNames(string source, string port);
+        IEnumerable<string> GetDeembeddingTableNames(string source, string port, bool queryDesired);
 
         /// <summary>
         /// Gets deembedding type
         /// </summary>
         /// <param name="source">Instrument source</param>
         /// <param name="port">Port name</param>
+        /// <param name="queryDesired">Whether the desired value is queried rather than the value in effect</param>
         /// <returns>Deembedding type</returns>
-        DeembeddingType GetDeembeddingType(string source, string port);
+        DeembeddingType GetDeembeddingType(string source, string port, bool queryDesired);
 
         /// <summary>
         /// Sets deembedding type
