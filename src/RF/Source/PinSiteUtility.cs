@@ -93,7 +93,7 @@ namespace NationalInstruments.InstrumentFramework.RF
         /// <returns>Formatted port name that combines multiple port aliases.</returns>
         public static string CreateDisplayAliasForConnections(IEnumerable<string> aliases)
         {
-            var listOfAliases = aliases.ToList();
+            var listOfAliases = aliases.Distinct().ToList();
             int totalDisplayedAliases = listOfAliases.Count;
             int maxNumberOfAliases = totalDisplayedAliases <= MaxMultiplexedConnectionDisplayCount ? totalDisplayedAliases : MaxMultiplexedConnectionDisplayCount;
             var aliasesToDisplay = listOfAliases.GetRange(0, maxNumberOfAliases);
