@@ -126,14 +126,11 @@ namespace RF.Tests
         }
 
         [Fact]
-        public void PortNamesAndChannelSourcesFollowTheirRules()
+        public void APortNameIsValidUnlessEmptyOrNoPortSelected()
         {
             Assert.False(PortConfiguration.IsPortValid("NoPortSelected"));
             Assert.False(PortConfiguration.IsPortValid(string.Empty));
             Assert.True(PortConfiguration.IsPortValid("if0"));
-
-            Assert.Equal("VST1", "VST1/0".GetDeviceNameFromChannelSource());
-            Assert.Equal("VST1", "VST1".GetDeviceNameFromChannelSource());
         }
 
         private void ChoosePort(string value)

@@ -2,9 +2,6 @@
 // its attributes and tells them which attributes changed.
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
-using System.Windows.Input;
-using System.Windows.Media;
 using NationalInstruments.InstrumentFramework.Converters;
 using NationalInstruments.InstrumentFramework.Document;
 
@@ -111,49 +108,5 @@ namespace NationalInstruments.InstrumentFramework.Document
     /// <summary>The view model that InstrumentStudio's process dialog binds to.</summary>
     public interface IProcessDialogViewModel
     {
-        /// <summary>Gets or sets the command that closes the dialog.</summary>
-        ICommand CloseCommand { get; set; }
-
-        /// <summary>Gets or sets the message.</summary>
-        string Message { get; set; }
-
-        /// <summary>Gets or sets the title.</summary>
-        string Title { get; set; }
-
-        /// <summary>Gets or sets the header.</summary>
-        string Header { get; set; }
-
-        /// <summary>Gets or sets the image of the process status.</summary>
-        FrameworkElement ProcessStatusImage { get; set; }
-
-        /// <summary>Gets a value indicating whether the custom control is shown.</summary>
-        bool ShowCustomControl { get; }
-
-        /// <summary>Gets or sets the background of the process status.</summary>
-        Brush ProcessStatusBackgroundBrush { get; set; }
-
-        /// <summary>Gets or sets the stage of the process.</summary>
-        ProcessDialogState ProcessDialogState { get; set; }
-
-        /// <summary>Gets the command of the next step.</summary>
-        ICommand NextStepCommand { get; }
-
-        /// <summary>Gets or sets the command that runs the process.</summary>
-        ICommand ProcessCommand { get; set; }
-
-        /// <summary>Gets the custom control.</summary>
-        FrameworkElement CustomControl { get; }
-
-        /// <summary>Gets or sets the message shown on success.</summary>
-        string SuccessMessage { get; set; }
-
-        /// <summary>Gets or sets the header shown on failure.</summary>
-        string FailureHeader { get; set; }
-
-        /// <summary>Gets or sets the handler called when the dialog is to close.</summary>
-        System.EventHandler RequestClose { get; set; }
-
-        /// <summary>Shows the outcome of the configuration.</summary>
-        void OnConfigurationChanged();
     }
 }
