@@ -19,7 +19,7 @@ namespace RF.Tests
         }
 
         [Fact]
-        public void SelfCalibrationOmitsTheChosenStepsAndAFailureKeepsTheDriversMessage()
+        public void SelfCalibrationOmitsTheChosenStepsAndAFailureKeepsTheDriversMessageUntilASuccess()
         {
             _configuration.SelfCalStepsToOmitParameters.DCOffset.CurrentValue = true;
             _configuration.SelfCalStepsToOmitParameters.GainReference.CurrentValue = true;
@@ -37,6 +37,12 @@ namespace RF.Tests
             Assert.False(_configuration.ConfigurationSuccess);
             Assert.Contains("minimum of a self-calibration range is above its maximum", _configuration.ExceptionMessage);
             Assert.Single(_device.SelfCalibrations);
+
+            _configuration.ShouldPerformSelfCal.CurrentValue = true;
+            _configuration.Configure(_device, Source, new[] { _configuration.ShouldPerformSelfCal });
+
+            Assert.True(_configuration.ConfigurationSuccess);
+            Assert.Equal(string.Empty, _configuration.ExceptionMessage);
         }
 
         [Fact]

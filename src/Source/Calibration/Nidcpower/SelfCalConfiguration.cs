@@ -154,6 +154,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
             {
                 selfCalOperation(selfCalOperations, source);
                 _configurationSuccess.CurrentValue = true;
+                _exceptionMessage.CurrentValue = string.Empty;
             }
             catch (Exception e) when (ExceptionHelper.ShouldExceptionBeCaught(e))
             {
