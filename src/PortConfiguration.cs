@@ -215,8 +215,8 @@ namespace NationalInstruments.InstrumentFramework.RF
             Port[] ports;
             if (PinMapService.FileIsValid)
             {
-                var channelSource = source.GetDeviceNameFromChannelSource();
-                GetSitePinAwarePorts(availablePorts, channelSource, out ports);
+                var deviceName = source.GetDeviceNameFromChannelSource();
+                GetSitePinAwarePorts(availablePorts, deviceName, out ports);
             }
             else
             {
@@ -299,8 +299,8 @@ namespace NationalInstruments.InstrumentFramework.RF
             string sitePinAlias = PinSiteUtility.CreateDisplayAliasForConnections(ports.Select(port => port.DisplayAlias));
 
             // display alias without site might be same with multiple connections, so create with create alias method to make sure duplicated aliases will be merged to one.
-            string displayAlias = PinSiteUtility.CreateDisplayAliasForConnections(ports.Select(port => port.DisplayAliasWithoutSite));
-            return new Port(ports.First().PortName, displayAlias, sitePinAlias, string.Empty, string.Empty, SParameterOrientation.Port1TowardsDUT, PortConnectionType.MultiplexedUnknownPin);
+            string displayAliasWithoutSite = PinSiteUtility.CreateDisplayAliasForConnections(ports.Select(port => port.DisplayAliasWithoutSite));
+            return new Port(ports.First().PortName, displayAliasWithoutSite, sitePinAlias, string.Empty, string.Empty, SParameterOrientation.Port1TowardsDUT, PortConnectionType.MultiplexedUnknownPin);
         }
 
         private IEnumAttribute<Port> CreatePortAttribute()

@@ -33,7 +33,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
         bool ImageSuppressionSupported { get; }
 
         /// <summary>Gets a value indicating whether the device supports the synthesizer alignment step.</summary>
-        bool SynthesizerAlignemntSupported { get; }
+        bool SynthesizerAlignmentSupported { get; }
 
         /// <summary>Gets a value indicating whether the device supports the DC offset step.</summary>
         bool DCOffsetSupported { get; }

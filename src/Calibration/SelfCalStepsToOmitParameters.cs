@@ -25,7 +25,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
             MarkAvailability(AmplitudeAccuracy, selfCalStepsToOmitCapabilities.AmplitudeAccuracySupported);
             MarkAvailability(ResidualLOPower, selfCalStepsToOmitCapabilities.ResidualLOPowerSupported);
             MarkAvailability(ImageSuppression, selfCalStepsToOmitCapabilities.ImageSuppressionSupported);
-            MarkAvailability(SynthesizerAlignment, selfCalStepsToOmitCapabilities.SynthesizerAlignemntSupported);
+            MarkAvailability(SynthesizerAlignment, selfCalStepsToOmitCapabilities.SynthesizerAlignmentSupported);
             MarkAvailability(DCOffset, selfCalStepsToOmitCapabilities.DCOffsetSupported);
             MarkAvailability(PowerLevelAccuracy, selfCalStepsToOmitCapabilities.PowerLevelAccuracySupported);
         }

@@ -19,11 +19,11 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
         private IBooleanAttribute preselectorAlignmentAttribute;
         private IBooleanAttribute gainReferenceAttribute;
         private IBooleanAttribute ifFlatnessAttribute;
-        private IBooleanAttribute digitizerSelfCalSupportedAttribute;
-        private IBooleanAttribute loSelfCalSupportedAttribute;
+        private IBooleanAttribute digitizerSelfCalAttribute;
+        private IBooleanAttribute loSelfCalAttribute;
         private IBooleanAttribute amplitudeAccuracyAttribute;
         private IBooleanAttribute residualLOPowerAttribute;
-        private IBooleanAttribute imageSupressionAttribute;
+        private IBooleanAttribute imageSuppressionAttribute;
         private IBooleanAttribute synthesizerAlignmentAttribute;
         private IBooleanAttribute dCOffsetAttribute;
         private IBooleanAttribute powerLevelAccuracyAttribute;
@@ -44,13 +44,13 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
             preselectorAlignmentAttribute = CreateBooleanAttribute(STRINGS.PreselectorAlignment, selfCalStepsToOmitCapabilities.PreselectorAlignmentSupported);
             gainReferenceAttribute = CreateBooleanAttribute(STRINGS.GainReference, selfCalStepsToOmitCapabilities.GainReferenceSupported);
             ifFlatnessAttribute = CreateBooleanAttribute(STRINGS.IFFlatness, selfCalStepsToOmitCapabilities.IFFlatnessSupported);
-            digitizerSelfCalSupportedAttribute = CreateBooleanAttribute(STRINGS.DigitizerSelfCal, selfCalStepsToOmitCapabilities.DigitizerSelfCalSupported);
-            loSelfCalSupportedAttribute = CreateBooleanAttribute(STRINGS.LOSelfCal, selfCalStepsToOmitCapabilities.LOSelfCalSupported);
+            digitizerSelfCalAttribute = CreateBooleanAttribute(STRINGS.DigitizerSelfCal, selfCalStepsToOmitCapabilities.DigitizerSelfCalSupported);
+            loSelfCalAttribute = CreateBooleanAttribute(STRINGS.LOSelfCal, selfCalStepsToOmitCapabilities.LOSelfCalSupported);
             amplitudeAccuracyAttribute = CreateBooleanAttribute(STRINGS.AmplitudeAccuracy, selfCalStepsToOmitCapabilities.AmplitudeAccuracySupported);
             powerLevelAccuracyAttribute = CreateBooleanAttribute(STRINGS.PowerLevelAccuracy, selfCalStepsToOmitCapabilities.PowerLevelAccuracySupported);
             residualLOPowerAttribute = CreateBooleanAttribute(STRINGS.ResidualLOPower, selfCalStepsToOmitCapabilities.ResidualLOPowerSupported);
-            imageSupressionAttribute = CreateBooleanAttribute(STRINGS.ImageSuppression, selfCalStepsToOmitCapabilities.ImageSuppressionSupported);
-            synthesizerAlignmentAttribute = CreateBooleanAttribute(STRINGS.SynthesizerAlignment, selfCalStepsToOmitCapabilities.SynthesizerAlignemntSupported);
+            imageSuppressionAttribute = CreateBooleanAttribute(STRINGS.ImageSuppression, selfCalStepsToOmitCapabilities.ImageSuppressionSupported);
+            synthesizerAlignmentAttribute = CreateBooleanAttribute(STRINGS.SynthesizerAlignment, selfCalStepsToOmitCapabilities.SynthesizerAlignmentSupported);
             dCOffsetAttribute = CreateBooleanAttribute(STRINGS.DCOffset, selfCalStepsToOmitCapabilities.DCOffsetSupported);
             allStepsToOmitAttributes = GetAllStepsToOmitAttribute();
             stepsToOmitViewModelAttributes = GetSupportedStepsToOmitViewModelAttributes();
@@ -80,11 +80,11 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
                 return new SelfCalStepsToOmitParameters(GetCurrentValueOrDefault(preselectorAlignmentAttribute),
                                            GetCurrentValueOrDefault(gainReferenceAttribute),
                                            GetCurrentValueOrDefault(ifFlatnessAttribute),
-                                           GetCurrentValueOrDefault(digitizerSelfCalSupportedAttribute),
-                                           GetCurrentValueOrDefault(loSelfCalSupportedAttribute),
+                                           GetCurrentValueOrDefault(digitizerSelfCalAttribute),
+                                           GetCurrentValueOrDefault(loSelfCalAttribute),
                                            GetCurrentValueOrDefault(amplitudeAccuracyAttribute),
                                            GetCurrentValueOrDefault(residualLOPowerAttribute),
-                                           GetCurrentValueOrDefault(imageSupressionAttribute),
+                                           GetCurrentValueOrDefault(imageSuppressionAttribute),
                                            GetCurrentValueOrDefault(synthesizerAlignmentAttribute),
                                            GetCurrentValueOrDefault(dCOffsetAttribute),
                                            GetCurrentValueOrDefault(powerLevelAccuracyAttribute));
@@ -129,12 +129,12 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
             return new List<IBooleanAttribute> { preselectorAlignmentAttribute,
                                                   gainReferenceAttribute,
                                                   ifFlatnessAttribute,
-                                                  digitizerSelfCalSupportedAttribute,
-                                                  loSelfCalSupportedAttribute,
+                                                  digitizerSelfCalAttribute,
+                                                  loSelfCalAttribute,
                                                   amplitudeAccuracyAttribute,
                                                   powerLevelAccuracyAttribute,
                                                   residualLOPowerAttribute,
-                                                  imageSupressionAttribute,
+                                                  imageSuppressionAttribute,
                                                   synthesizerAlignmentAttribute,
                                                   dCOffsetAttribute};
                

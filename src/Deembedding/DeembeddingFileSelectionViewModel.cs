@@ -246,8 +246,8 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
 
             var deembeddingParameters = new DeembeddingParameters(FilePath, SelectedPort, calibrationPlaneName, tableName, IsInterpolationTypeSupported, SelectedSParameterOrientation, SelectedInterpolation, SelectedLinearInterpolationFormat);
 
-            var loadAttribute = _sourceAttribute == null ? string.Empty : _sourceAttribute.CurrentValue;
-            _loadDeembeddingTableFromFile.Invoke(deembeddingParameters, loadAttribute);
+            var source = _sourceAttribute == null ? string.Empty : _sourceAttribute.CurrentValue;
+            _loadDeembeddingTableFromFile.Invoke(deembeddingParameters, source);
             OnRequestClose(param);
         }
 

@@ -169,7 +169,7 @@ namespace Simulation
         public bool ImageSuppressionSupported => true;
 
         /// <inheritdoc />
-        public bool SynthesizerAlignemntSupported => false;
+        public bool SynthesizerAlignmentSupported => false;
 
         /// <inheritdoc />
         public bool DCOffsetSupported => true;
