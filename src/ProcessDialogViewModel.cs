@@ -173,11 +173,11 @@ namespace NationalInstruments.InstrumentFramework.RF
             ProcessDialogState = ProcessDialogState.Completed;
             if (_observableConfiguration.ConfigurationSuccess)
             {
-                SetResults(NationalInstruments.InstrumentFramework.Resources.Strings.Success, SuccessMessage, NationalInstruments.InstrumentFramework.Resources.Images.ProcessDialogSuccess, (Brush)InstrumentPanelsResources.Instance["ProcessDialogSuccessBackgroundBrush"]);
+                SetResults(NationalInstruments.InstrumentFramework.Resources.Strings.Success, SuccessMessage, Images.ProcessDialogSuccess, (Brush)InstrumentPanelsResources.Instance["ProcessDialogSuccessBackgroundBrush"]);
             }
             else
             {
-                SetResults(FailureHeader, _observableConfiguration.ExceptionMessage, NationalInstruments.InstrumentFramework.Resources.Images.ProcessDialogWarning, (Brush)InstrumentPanelsResources.Instance["ProcessDialogWarningBackgroundBrush"]);
+                SetResults(FailureHeader, _observableConfiguration.ExceptionMessage, Images.ProcessDialogWarning, (Brush)InstrumentPanelsResources.Instance["ProcessDialogWarningBackgroundBrush"]);
             }
         }
 

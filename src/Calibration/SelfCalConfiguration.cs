@@ -186,26 +186,22 @@ namespace NationalInstruments.InstrumentFramework.RF.Calibration
         #region Attribute Helpers
         private static IBooleanAttribute CreateShouldPerformSelfCalAttribute(UpdateBehavior updateBehavior)
         {
-            var attribute = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.MonitorModeReadOnly, updateBehavior, new HelpSource(), false);
-            return attribute;
+            return AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.MonitorModeReadOnly, updateBehavior, new HelpSource(), false);
         }
 
         private static IBooleanAttribute CreateShouldPerformSelfCalRangeAttribute(UpdateBehavior updateBehavior)
         {
-            var attribute = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.MonitorModeReadOnly, updateBehavior, new HelpSource(), false);
-            return attribute;
+            return AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.MonitorModeReadOnly, updateBehavior, new HelpSource(), false);
         }
 
         private static IBooleanAttribute CreateConfigurationSuccessAttribute()
         {
-            var attribute = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.DriverImmediate, new HelpSource(),false);
-            return attribute;
+            return AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.DriverImmediate, new HelpSource(),false);
         }
 
         private static IStringAttribute CreateExceptionMessageAttribute()
         {
-            var attribute = AttributeFactory.CreateStringAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.DriverImmediate, new HelpSource(), string.Empty); 
-            return attribute;
+            return AttributeFactory.CreateStringAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.DriverImmediate, new HelpSource(), string.Empty);
         }
         #endregion
     }

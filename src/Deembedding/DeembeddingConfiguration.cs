@@ -152,7 +152,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
             }
 
             var parameters = new DeembeddingParameters(PinSiteUtility.GetDeembeddingFullFilePath(port.DeembeddingFilePath, pinMapService),
-                port.PortName, string.Empty, port.DeembeddingTableName, true, port.DeembeddingOrientation, InterpolationType.Nearest, LinearInterpolationFormat.RealAndImaginary);
+                port.PortName, string.Empty, port.DeembeddingTableName, DefaultInterpolationTypeSupport, port.DeembeddingOrientation, InterpolationType.Nearest, LinearInterpolationFormat.RealAndImaginary);
             deembeddingOperations.LoadDeembeddingTableFromFile(parameters, source);
         }
 

@@ -17,7 +17,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
 
         private readonly IDeembeddingConfiguration _deembeddingConfiguration;
 
-        private readonly System.Action<DeembeddingParameters, string> _loadDeembeddingTableFromFile;
+        private readonly Action<DeembeddingParameters, string> _loadDeembeddingTableFromFile;
 
         private readonly IInstrumentViewModel _instrumentViewModel;
 
@@ -49,7 +49,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         /// <param name="instrumentViewModel">The parent instrument view model.</param>
         /// <param name="sourceAttribute">Attribute value to distinguish source for different actions.</param>
         /// <param name="pinMapService">The pinmap service used to query for s2p files</param>
-        public DeembeddingConfigurationViewModel(IDeembeddingConfiguration deembeddingConfiguration, System.Action<DeembeddingParameters, string> loadDeembeddingTableFromFile, IInstrumentViewModel instrumentViewModel,
+        public DeembeddingConfigurationViewModel(IDeembeddingConfiguration deembeddingConfiguration, Action<DeembeddingParameters, string> loadDeembeddingTableFromFile, IInstrumentViewModel instrumentViewModel,
             IEnumAttribute<string> sourceAttribute, IPinMapService pinMapService)
         {
             _deembeddingConfiguration = deembeddingConfiguration;
@@ -79,7 +79,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         public IInstrumentPanelsTierTwoListItem CreateDeembeddingTierTwoListItem(IEnumAttribute<Port> selectedPort)
         {
             return InstrumentPanelsTierTwoListItemFactory.CreateInstrumentPanelsTierTwoListItem(
-                "De-embedding Settings",
+                Constants.DeembeddingSettingsTierTwoWindowsIdentifier,
                 CreateDeembeddingAttributeListCreatorDelegate(selectedPort));
         }
 
@@ -124,7 +124,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         /// <returns>The collected ICommandSources for the de-embedding configuration.</returns>
         public IEnumerable<InstrumentPanelsAuxiliaryTierTwoCommandSource> CollectDeembeddingTierTwoCommandSources()
         {
-            var deembeddingAuxiliaryTierTwoCommandSource = new InstrumentPanelsAuxiliaryTierTwoCommandSource(DeembeddingButton, "De-embedding Settings", "De-embedding Settings");
+            var deembeddingAuxiliaryTierTwoCommandSource = new InstrumentPanelsAuxiliaryTierTwoCommandSource(DeembeddingButton, Constants.DeembeddingSettingsTierTwoWindowsIdentifier, "De-embedding Settings");
             return new List<InstrumentPanelsAuxiliaryTierTwoCommandSource> { deembeddingAuxiliaryTierTwoCommandSource };
         }
 
@@ -139,8 +139,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
                 builder.AddItem(_deembeddingConfiguration.FilePathFromPinmap.CreateReadOnlyStringViewModelAttribute(_instrumentViewModel.Instrument, builder.Parent, Strings.FileSpecifiedInPinmap, StringControlType.WrappedLabel));
             }
 
-            IEnumAttribute<DeembeddingType> deembeddingType = _deembeddingConfiguration.DeembeddingType;
-            builder.AddItem(deembeddingType.CreateEnumViewModelAttribute(_instrumentViewModel.Instrument, builder.Parent, Strings.DeembeddingType));
+            builder.AddItem(_deembeddingConfiguration.DeembeddingType.CreateEnumViewModelAttribute(_instrumentViewModel.Instrument, builder.Parent, Strings.DeembeddingType));
 
             builder.AddItem(_deembeddingConfiguration.TableLoaded.CreateReadOnlyBooleanViewModelAttribute(_instrumentViewModel.Instrument, builder.Parent, Strings.DeembeddingTableLoadedStatus));
 
@@ -156,12 +155,12 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         private FrameworkElement CreateLoadS2PFileButton(IEnumAttribute<Port> selectedPort)
         {
             RelayCommand command = new RelayCommand(o => this.LoadS2PFile(selectedPort), o => this.CanLoadS2PFile());
-            return new ShellButton { Height = _controlHeight, Width = _tierTwoControlWidth, HorizontalAlignment = System.Windows.HorizontalAlignment.Right, Content = Strings.LoadTableFromS2PFile, Command = command };
+            return new ShellButton { Height = _controlHeight, Width = _tierTwoControlWidth, HorizontalAlignment = HorizontalAlignment.Right, Content = Strings.LoadTableFromS2PFile, Command = command };
         }
 
         private void LoadS2PFile(IEnumAttribute<Port> selectedPort)
         {
-            var window = new DeembeddingFileSelectionView(new DeembeddingFileSelectionViewModel(_loadDeembeddingTableFromFile, selectedPort.CurrentValue.PortName, _deembeddingConfiguration.SelectedTable.CurrentValueAsString, true, _sourceAttribute));
+            var window = new DeembeddingFileSelectionView(new DeembeddingFileSelectionViewModel(_loadDeembeddingTableFromFile, selectedPort.CurrentValue.PortName, _deembeddingConfiguration.SelectedTable.CurrentValueAsString, DefaultInterpolationTypeSupport, _sourceAttribute));
             window.Owner = Application.Current.MainWindow;
             window.ShowDialog();
         }

@@ -226,7 +226,7 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         {
             string dialogTitle = InstrumentFramework.Resources.Strings.ChooseFile;
             Dictionary<string, string> filter = new Dictionary<string, string>();
-            filter.Add(Strings.S2PFiles, "*.s2p");
+            filter.Add(Strings.S2PFiles, Constants.FileTypeExtensions.S2PFileExtension);
             filter.Add(Strings.AllFiles, "*.*");
             string fileName = DialogUtilities.BrowseForFile(dialogTitle, string.Empty, filter);
 

@@ -72,9 +72,8 @@ namespace NationalInstruments.InstrumentFramework.RF.Deembedding
         /// <returns>True if specified object is equal to another object, otherwise false.</returns>
         public override bool Equals(object obj)
         {
-            if (obj is DeembeddingParameters)
+            if (obj is DeembeddingParameters other)
             {
-                DeembeddingParameters other = (DeembeddingParameters)obj;
                 return this.Equals(other);
             }
             else

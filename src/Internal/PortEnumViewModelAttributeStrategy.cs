@@ -27,10 +27,9 @@ namespace NationalInstruments.InstrumentFramework.RF.Internal
         }
 
         /// <inheritdoc cref="IUpdateActionFactory.CreateUpdateAction(object, Action)"/>
-        public IUpdateAction CreateUpdateAction(object value, System.Action completion)
+        public IUpdateAction CreateUpdateAction(object value, Action completion)
         {
-            string typedValue = (string)value;
-            var port = FindPort(typedValue);
+            var port = FindPort((string)value);
             return new UpdateAction(() => { _attribute.CurrentValue = port; }, completion, UpdateBehavior.NoAction);
         }
 
